@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Spawns a ball or basket prefab from the asset library; the PlayerDisplay lookups keep the result
+/// unused.
+/// </summary>
+public class DebugTool : MonoBehaviour
+{
+    public void SpawnBall()
+    {
+        GameObject ballInstance = Instantiate(AssetLibrary.Instance.ballObject);
+        PlayerDisplay tol = ballInstance.GetComponent<PlayerDisplay>();
+    }
+
+    public void SpawnBasket()
+    {
+        GameObject basketInstance = Instantiate(AssetLibrary.Instance.basketObject);
+        PlayerDisplay tol = basketInstance.GetComponent<PlayerDisplay>();
+    }
+}
