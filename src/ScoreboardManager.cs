@@ -92,7 +92,7 @@ public class ScoreboardManager : MonoBehaviour
         if (basketScore == scoreGoal)
         {
             GameplayManager.Instance.SwitchState(GameState.finish);
-            GameplayManager.Instance.ballFinishPanel.AnimateIn(windowAnimationType.fadeIn, false);
+            GameplayManager.Instance.basketFinishPanel.AnimateIn(windowAnimationType.fadeIn, false);
         }
         else
         {
