@@ -7,9 +7,12 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
+
+[assembly: InternalsVisibleTo("Tests")]
 
 namespace UnityEngine
 {

@@ -1,3 +1,58 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts from an empty engine, reads what the game prints, and fails on a logged
+/// exception, as Unity's test runner does.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    private readonly TextWriter console = Console.Out;
+    private readonly StringWriter output = new StringWriter();
+
+    protected GameTest()
+    {
+        Engine.Reset();
+        Console.SetOut(output);
+    }
+
+    public void Dispose()
+    {
+        Console.SetOut(console);
+        Assert.Empty(Debug.exceptions);
+    }
+
+    protected string Printed => output.ToString();
+
+    /// <summary>
+    /// Starts as Program does and waits until the Gameplay scene runs.
+    /// </summary>
+    protected static void Gameplay()
+    {
+        Scenes.Register();
+        SceneManager.LoadScene(0);
+        Engine.Run(5);
+    }
+
+    protected static PlayerDisplay Join()
+    {
+        return UnityEngine.Object.FindObjectOfType<PlayerInputManager>().JoinPlayer()?.GetComponent<PlayerDisplay>();
+    }
+
+    /// <summary>
+    /// Both players join; the first round has run for half a second.
+    /// </summary>
+    protected static (PlayerDisplay ball, PlayerDisplay basket) Round()
+    {
+        Gameplay();
+        var players = (Join(), Join());
+        Engine.Run(2);
+        return players;
+    }
+}
