@@ -55,13 +55,32 @@ public class CameraManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Both shake methods have empty bodies, so calling them has no effect.
+    /// Shakes the live camera at _force, easing to still over _time seconds.
     /// </summary>
     public void ShakeCamera(float _force = 1 ,float _time = 2)
     {
+        shakeIntensityCheckpoint = _force;
+        shakeTime = _time;
+        timer = _time;
+        _cbmcp = currentCam.GetCinemachineComponent<CinemachineBasicMultiChannelPerlin>();
+        _cbmcp.m_AmplitudeGain = _force;
+    }
+
+    private void Update()
+    {
+        if (timer <= 0) return;
+        // The camera live now carries the shake, also after a switch; at the end it reaches 0.
+        timer -= Time.deltaTime;
+        shakeIntensity = Mathf.Lerp(shakeIntensityCheckpoint, 0f, 1 - timer / shakeTime);
+        _cbmcp = currentCam.GetCinemachineComponent<CinemachineBasicMultiChannelPerlin>();
+        _cbmcp.m_AmplitudeGain = shakeIntensity;
     }
 
     private void StopShake()
     {
+        if (_cbmcp != null)
+        {
+            _cbmcp.m_AmplitudeGain = 0f;
+        }
     }
 }
