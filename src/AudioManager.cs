@@ -39,7 +39,7 @@ public class AudioManager : MonoBehaviour
             // Cleared first so the next frames do not start another pick while the fade runs; the
             // fade's after-event turns it back on.
             keepPlayRandom = false;
-            DisplayRandomMusic(currentRandomMusicList, keepPlayRandom);
+            DisplayRandomMusic(currentRandomMusicList, true);
         }
     }
 
@@ -73,9 +73,13 @@ public class AudioManager : MonoBehaviour
         currentRandomMusicList = musicList;
         CMS_Music chooseMusic = musicList[Random.Range(0, musicList.Count)];
 
-        // Returning here leaves keepPlayRandom false, so a repeated pick ends random playback
-        // until the next call.
-        if (lastMusic.name == chooseMusic.name) return;
+        // A repeated pick leaves the track as it is; random playback goes on and picks again when
+        // it ends.
+        if (lastMusic.name == chooseMusic.name)
+        {
+            _event.Invoke();
+            return;
+        }
 
         StartCoroutine(FadeMusic(chooseMusic, _event));
         lastMusic = chooseMusic;
