@@ -31,12 +31,20 @@ public abstract class GameTest : IDisposable
     protected string Printed => output.ToString();
 
     /// <summary>
-    /// Starts as Program does and waits until the Gameplay scene runs.
+    /// Starts as Program does.
     /// </summary>
-    protected static void Gameplay()
+    protected static void Intro()
     {
         Scenes.Register();
         SceneManager.LoadScene(0);
+    }
+
+    /// <summary>
+    /// Waits until the Gameplay scene runs.
+    /// </summary>
+    protected static void Gameplay()
+    {
+        Intro();
         Engine.Run(5);
     }
 
