@@ -32,8 +32,6 @@ namespace UnityEngine
 
         public virtual string name { get => objectName; set => objectName = value; }
 
-        public override string ToString() => name;
-
         public static GameObject Instantiate(GameObject original, Transform parent = null)
         {
             return Engine.Copy(original, parent);
@@ -159,7 +157,7 @@ namespace UnityEngine
 
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public string tag => gameObject.tag;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
@@ -497,7 +495,7 @@ namespace UnityEngine
             SynchronizationContext.SetSynchronizationContext(context);
             frameCount++;
             StepPhysics();
-            List<Behaviour> _behaviours = Live<Behaviour>().ToList();
+            List<Behaviour> _behaviours = Live<Behaviour>();
             foreach (var _behaviour in _behaviours.Where(b => !b.started))
             {
                 if (!_behaviour.isActiveAndEnabled || _behaviour.destroyed) continue;
@@ -544,7 +542,7 @@ namespace UnityEngine
             }
         }
 
-        internal static IEnumerable<T> Live<T>()
+        internal static List<T> Live<T>()
         {
             return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToList();
         }
@@ -642,7 +640,7 @@ namespace UnityEngine
             {
                 _body.transform.position += (Vector3)(_body.velocity * Time.deltaTime);
             }
-            var _colliders = Live<Collider2D>().ToList();
+            var _colliders = Live<Collider2D>();
             for (int i = 0; i < _colliders.Count; i++)
             {
                 for (int j = i + 1; j < _colliders.Count; j++)
