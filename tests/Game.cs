@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
@@ -29,6 +30,8 @@ public abstract class GameTest : IDisposable
     }
 
     protected string Printed => output.ToString();
+
+    protected int Count(string _line) => Regex.Matches(Printed, Regex.Escape(_line)).Count;
 
     /// <summary>
     /// Starts as Program does.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -12,8 +11,6 @@ using Xunit;
 
 public class AudioTests : GameTest
 {
-    private int Count(string _line) => Regex.Matches(Printed, Regex.Escape(_line)).Count;
-
     [Fact]
     public void MusicCrossfadesAndTheSameTrackIsNotRestarted()
     {
@@ -171,10 +168,10 @@ public class MenuTests : GameTest
         scenes.LoadScene(2);
         Engine.Run(2.2f);
         Assert.True(scenes.isOnTransition);
-        Assert.Equal(2, Regex.Matches(Printed, "scene Gameplay").Count);
+        Assert.Equal(2, Count("scene Gameplay"));
         Engine.Run(2.2f);
         Assert.False(scenes.isOnTransition);
-        Assert.Equal(3, Regex.Matches(Printed, "scene Gameplay").Count);
+        Assert.Equal(3, Count("scene Gameplay"));
     }
 
     [Fact]
@@ -213,8 +210,8 @@ public class ComponentTests : GameTest
         Assert.Same(button.gameObject, EventSystem.current.currentSelectedGameObject);
         trigger.OnPointerClick(null);
         trigger.OnSubmit(null);
-        Assert.Single(Regex.Matches(Printed, "plays defaultHoverSound"));
-        Assert.Equal(2, Regex.Matches(Printed, "plays defaultClickSound").Count);
+        Assert.Equal(1, Count("plays defaultHoverSound"));
+        Assert.Equal(2, Count("plays defaultClickSound"));
     }
 
     [Fact]
