@@ -156,7 +156,7 @@ public static class Scenes
         player.gameObject.AddComponent<Collider2D>();
         player.staminaSlider = Add<Slider>("Stamina", player.transform);
         player.focusCam = VirtualCamera("FocusCamera", player.transform);
-        // Skill: cost, cooldown in seconds, usage time as its effect counts it.
+        // Skill: cost, cooldown in seconds, usage time in milliseconds.
         if (_type == PlayerType.ball)
         {
             player.skills.Add(Skill(SkillType.FreezeTheBasket, _type, 40, 5, 3000, _library));
@@ -167,7 +167,7 @@ public static class Scenes
             player.rb.mass = 10;
             player.skills.Add(Skill(SkillType.ShadowCloneJutsu, _type, 50, 8, 3000, _library));
             player.skills.Add(Skill(SkillType.Ashamed, _type, 20, 4, 2000, _library));
-            player.skills.Add(Skill(SkillType.ForcePush, _type, 30, 5, 1, _library));
+            player.skills.Add(Skill(SkillType.ForcePush, _type, 30, 5, 1000, _library));
         }
         return player.gameObject;
     }

@@ -127,7 +127,7 @@ public class SkillBtnDisplay : MonoBehaviour
             case SkillType.ForcePush:
                 CameraManager.Instance.ShakeCamera(1, 1f);
                 GameplayManager.Instance.basket.playerAnimator._skillParticles.Play();
-                float _forceTimer = skill.usageTime;
+                float _forceTimer = skill.usageTime / 1000f;
 
                 Vector3 _forceBasketPos, _forceBallPos;
 
@@ -156,6 +156,9 @@ public class SkillBtnDisplay : MonoBehaviour
                             }
                         }
                     }
+
+                    // One push a frame, for usageTime milliseconds.
+                    await UniTask.Yield();
                 }
 
                 break;

@@ -103,8 +103,15 @@ public class SkillTests : GameTest
         var (ball, basket) = Round();
         ball.transform.position = basket.transform.position + new Vector3(-3, 0);
         basket.controller._input.OnSkill(2);
-        Assert.True(ball.rb.velocity.x < 0);
+        float first = ball.rb.velocity.x;
+        Assert.True(first < 0);
         Assert.Equal(0, ball.rb.velocity.y, 0.001f);
+        Engine.Run(0.5f);
+        Assert.True(ball.rb.velocity.x < first);
+        Engine.Run(0.6f);
+        float pushed = ball.rb.velocity.x;
+        Engine.Run(0.5f);
+        Assert.Equal(pushed, ball.rb.velocity.x);
     }
 
     [Fact]
