@@ -95,6 +95,8 @@ public class UIWindow : MonoBehaviour
         {
             if (isClosable == true)
             {
+                // A window opened again moves to the top instead of standing twice in the stack.
+                GlobalListener.Instance.currentWindows.Remove(this);
                 GlobalListener.Instance.currentWindows.Add(this);
                 RegisterAsCurrentWindow();
             }
@@ -129,6 +131,7 @@ public class UIWindow : MonoBehaviour
         {
             if (isClosable == true)
             {
+                GlobalListener.Instance.currentWindows.Remove(this);
                 GlobalListener.Instance.currentWindows.Add(this);
                 RegisterAsCurrentWindow();
             }

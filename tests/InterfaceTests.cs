@@ -77,6 +77,7 @@ public class WindowTests : GameTest
         UIWindow first = Window("First", true), second = Window("Second", true), panel = Window("Panel", false);
         first.AnimateIn(windowAnimationType.slideLeftIn, false);
         second.AnimateIn(windowAnimationType.fadeIn, false);
+        second.AnimateIn(windowAnimationType.fadeIn, false);
         panel.AnimateIn(windowAnimationType.slideTopIn, false);
         Assert.Equal(new[] { first, second }, listener.currentWindows);
         Assert.Same(second, listener.currentWindow);
