@@ -40,6 +40,8 @@ public class ManageScenes : MonoBehaviour
 
     IEnumerator LoadSceneAsync(int sceneId, UnityEvent afterLoad = null)
     {
+        // Queued loads start together; each after the first waits until the one before has ended.
+        while (isOnTransition) yield return null;
         // Input is set to purgatory for the whole load.
         GlobalListener.Instance.currentInputState = InputState.purgatory;
         isOnTransition = true;
