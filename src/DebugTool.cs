@@ -9,12 +9,12 @@ public class DebugTool : MonoBehaviour
     public void SpawnBall()
     {
         GameObject ballInstance = Instantiate(AssetLibrary.Instance.ballObject);
-        PlayerDisplay tol = ballInstance.GetComponent<PlayerDisplay>();
+        PlayerDisplay playerDisplay = ballInstance.GetComponent<PlayerDisplay>();
     }
 
     public void SpawnBasket()
     {
         GameObject basketInstance = Instantiate(AssetLibrary.Instance.basketObject);
-        PlayerDisplay tol = basketInstance.GetComponent<PlayerDisplay>();
+        PlayerDisplay playerDisplay = basketInstance.GetComponent<PlayerDisplay>();
     }
 }
