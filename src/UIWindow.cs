@@ -102,7 +102,7 @@ public class UIWindow : MonoBehaviour
             }
             SetDefaultBtn();
 
-            var _animationString = GetTriggerString(_type2: _type);
+            var _animationString = GetTriggerString(_animationType: _type);
             // Activated before the trigger is set so the Animator runs on an active object.
             PanelOn();
             if (withEvent == true)
@@ -166,7 +166,7 @@ public class UIWindow : MonoBehaviour
     {
         // Blocks clicks during the close. PanelOn turns it off on the next open.
         ClickLockOn();
-        var _animationString = GetTriggerString(_type2: _type);
+        var _animationString = GetTriggerString(_animationType: _type);
 
         if (_withEvent == true)
         {
@@ -196,14 +196,14 @@ public class UIWindow : MonoBehaviour
     /// straight to SetTrigger.
     /// </summary>
     public string GetTriggerString(
-        string _type1 = "",
-        windowAnimationType _type2 = windowAnimationType._null)
+        string _code = "",
+        windowAnimationType _animationType = windowAnimationType._null)
     {
         string _trigger = "";
 
-        if (_type2 != windowAnimationType._null)
+        if (_animationType != windowAnimationType._null)
         {
-            switch (_type2)
+            switch (_animationType)
             {
                 case windowAnimationType.slideRightOut:
                     _trigger = "SlideRightOut";
@@ -248,7 +248,7 @@ public class UIWindow : MonoBehaviour
             return _trigger;
         }
 
-        switch (_type1)
+        switch (_code)
         {
             case "SRO":
                 _trigger = "SlideRightOut";
