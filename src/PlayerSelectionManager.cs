@@ -98,7 +98,7 @@ public class PlayerSelectionManager : MonoBehaviour
                 playerSelectionPanel.AnimateOut(windowAnimationType.fadeOut, false);
 
                 // Waits 1500 ms so the fade-out can play before gameplay starts.
-                await UniTask.Delay((int)1500);
+                await UniTask.Delay(1500);
                 GameplayManager.Instance.SwitchState(GameState.gameplay);
                 break;
         }
