@@ -169,10 +169,10 @@ public class SkillBtnDisplay : MonoBehaviour
                 CameraManager.Instance.ShakeCamera(1, 1f);
                 GameplayManager.Instance.ball.playerAnimator._skillParticles.Play();
 
-                Vector3 _basketTransform = GameplayManager.Instance.basket.basketDisplay.transform.position;
-                Vector3 _ballTransform = GameplayManager.Instance.ball.transform.position;
+                Vector3 _basketPosition = GameplayManager.Instance.basket.basketDisplay.transform.position;
+                Vector3 _ballPosition = GameplayManager.Instance.ball.transform.position;
 
-                Vector3 _toTarget = _basketTransform - _ballTransform;
+                Vector3 _toTarget = _basketPosition - _ballPosition;
                 float _maxDistance = _toTarget.magnitude;
                 _toTarget.Normalize();
 
@@ -187,15 +187,15 @@ public class SkillBtnDisplay : MonoBehaviour
                 // At 45 degrees the horizontal and vertical parts are each about 0.707 of the
                 // speed.
                 Vector3 _velocityVector = _toTarget * _velocity * Mathf.Cos(_angleRad);
-                float _magnitude = _velocity * Mathf.Sin(_angleRad);
+                float _upwardSpeed = _velocity * Mathf.Sin(_angleRad);
 
                
 
                 // The target-direction y is replaced by the upward speed, so the height difference
                 // to the basket is not used.
-                Vector3 _finalForce = new Vector3(_velocityVector.x, _magnitude, _velocityVector.z);
+                Vector3 _finalVelocity = new Vector3(_velocityVector.x, _upwardSpeed, _velocityVector.z);
 
-                GameplayManager.Instance.ball.rb.velocity = _finalForce;
+                GameplayManager.Instance.ball.rb.velocity = _finalVelocity;
 
                 #endregion
 
