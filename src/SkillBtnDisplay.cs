@@ -150,8 +150,7 @@ public class SkillBtnDisplay : MonoBehaviour
                         {
                             if (rb.tag == "Ball")
                             {
-                                Vector2 dir;
-                                dir = (_forceBallPos - _forceBasketPos).normalized;
+                                Vector2 dir = (_forceBallPos - _forceBasketPos).normalized;
                                 rb.AddForce(dir / 13f, ForceMode2D.Impulse);
                             }
                         }
